@@ -1,0 +1,7 @@
+namespace WELMETIA.Service
+{
+    public interface KeyFrameService
+    {
+        string getKeyFrameSourceByMusId(string MusId);
+    }
+}
