@@ -9,9 +9,9 @@ namespace WELMETIA
     {
         /// <summary>
         /// Every method opens its own connection with this string, so pool size and timeout here
-        /// apply to all queries.
+        /// apply to all queries. It is the connectionString setting (App.config); MSSQLHelper uses it too.
         /// </summary>
-        public static string constr = " Max Pool Size = 32767;server=203.0.113.10,9998;database=torvivelDB;uid=sa;pwd=YOUR_PASSWORD;Connect Timeout=500;";
+        public static string constr = Properties.Settings.Default.connectionString;
 
         /// <summary>
         /// 从数据库中取得一个数据集

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using WELMETIA.Model;
 using WELMETIA.Service;
 using WELMETIA.Service.UserServiceImpl;
 

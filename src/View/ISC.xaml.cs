@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using WELMETIA.Common;
 using System;
 using System.Net;
 using System.Windows;
@@ -137,7 +136,7 @@ namespace WELMETIA.View
             DateTime current = DateTime.Now;
             while (current.AddMilliseconds(mm) > DateTime.Now)
             {
-                Common.DispatcherHelper.DoEvents();
+                DispatcherHelper.DoEvents();
             }
             return;
         }

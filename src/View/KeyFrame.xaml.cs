@@ -8,7 +8,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Timers;
-using WELMETIA.Common;
 using Path = System.IO.Path;
 using File = System.IO.File;
 using System.Data;

@@ -1,5 +1,4 @@
 using WELMETIA.Service;
-using WELMETIA.Service.ServiceImpl;
 using WELMETIA.View;
 using System;
 using System.Windows;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using WELMETIA.Utility;
 using System.Collections.ObjectModel;
 
 namespace WELMETIA.View
