@@ -127,6 +127,7 @@ namespace WELMETIA.View
             // Setting IsChecked from code does not raise the radio Click event, so "key" has to be
             // reset here by hand to match the "all" radio button.
             condition.Text = "";
+            conditioninfo = "";
             mydata["key"] = "all";//用于post发送检测的范围
             // Database work runs off the UI thread; every control access goes through
             // Dispatcher.Invoke. The count must come first because pagecount and GetData both
@@ -513,6 +514,10 @@ namespace WELMETIA.View
                         {
                             w.Abort();//需要先确认是否结束程序
                             noload();
+                        }
+                        else
+                        {
+                            return;
                         }
                     }
                 }

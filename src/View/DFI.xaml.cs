@@ -116,6 +116,7 @@ namespace WELMETIA.View
             }
             // Switching site clears the search box and resets the check range to "all".
             condition.Text = "";
+            conditioninfo = "";
             mydata["key"] = "all";
 
             // The worker thread does the database calls. Every UI change goes through a
@@ -202,13 +203,13 @@ namespace WELMETIA.View
                 string Rest = "";
                 string wjcAnswerStr2 = "";//晒科网视频标注值
                 string wjcVideoCheck = "";//晒科网视频检测值
-                if (line["release_source"].ToString()== "valrerix")
+                if (line["release_source"].ToString()== "晒科网")
                     Way = "Hand";
                 else
                     Way = "No";
 
                 //当检索来源为晒科网是获取视频检测信息
-                if (line["release_source"].ToString()!= "valrerix")
+                if (line["release_source"].ToString()!= "晒科网")
                     wjcAnswerStr2 = "n";
                 else{
 
@@ -291,11 +292,11 @@ namespace WELMETIA.View
                 }
                 
                 // && binds tighter than ||, so this is any of the three answer pairs, and only for
-                // valrerix rows.
+                // 晒科网 rows.
                 if ((wjcAnswerStr1 == "0" && wjcAnswerStr2 == "l" ||
                      wjcAnswerStr1 == "l" && wjcAnswerStr2 == "0" ||
                      wjcAnswerStr1 == "l" && wjcAnswerStr2 == "l")
-                     && (line["release_source"].ToString() == "valrerix"))
+                     && (line["release_source"].ToString() == "晒科网"))
                 {//如果是晒科网送检而缺少视频分析的Answer2
                     //设置wjcAnswerStr1 和 wjcAnswerStr2 是“l”（未检测）以便晒科网的URL可以正确跳转
                     wjcAnswerStr1 = "l";
@@ -840,7 +841,7 @@ namespace WELMETIA.View
                 case "知乎热榜":
                     telephone = "010-82716601";
                     break;
-                case "valrerix":
+                case "晒科网":
                     telephone = "0000-00000000";
                     break;
                 case "微博热榜":
@@ -895,7 +896,7 @@ namespace WELMETIA.View
                 case "知乎热榜":
                     email = "jubao@zhihu.com";
                     break;
-                case "valrerix":
+                case "晒科网":
                     email = "service@mail.example";
                     break;
                 case "微博热榜":
@@ -1000,7 +1001,7 @@ namespace WELMETIA.View
                 foreach (ComboBoxItem com in e.AddedItems)
                 {
                     wzmc = com.Content.ToString();
-                    sfw = com.Uid.ToString().Substring(39, 3);
+                    sfw = com.Uid.ToString().Substring(43, 3);
                     
                     //是辟谣信息
                     bool isPypt = com.Uid.ToString().Contains("辟谣");
@@ -1025,11 +1026,11 @@ namespace WELMETIA.View
                     // The database is only written when the chosen text mapped to a known label.
                     if (dbwg != "-1" && id != -1)
                     {
-                        Service.listInfo pamas = new Service.listInfo();
+                        listInfo pamas = new listInfo();
                         pamas.Id = id;
                         pamas.Rgjc_Answer = dbwg;
                         DFIService DFIs = new DFIServiceImpl();
-                        if (selectweb == "valrerix_DFI")
+                        if (selectweb == "晒科网_DFI")
                         {
 
                             MessageBoxResult question = MessageBox.Show("确认要更新标注吗？", "更新提示", MessageBoxButton.YesNo, MessageBoxImage.Question);
@@ -1070,7 +1071,7 @@ namespace WELMETIA.View
                         }
                         else if (selectweb == "所有网站_DFI")
                         {
-                            if (sfw == "valrerix")
+                            if (sfw == "晒科网")
                             {
                                 MessageBoxResult question = MessageBox.Show("确认要更新标注吗？", "更新提示", MessageBoxButton.YesNo, MessageBoxImage.Question);
                                 if (question == MessageBoxResult.Yes)
@@ -1153,7 +1154,7 @@ namespace WELMETIA.View
         private void Image_MouseDown(object sender, MouseButtonEventArgs e)
         {
             Image img = (Image)sender;
-            // Only rows whose Way is "Hand" (valrerix rows with a video result) open the key-frame
+            // Only rows whose Way is "Hand" (晒科网 rows with a video result) open the key-frame
             // window. Uid carries original_link, and the MusID is cut from it as in load.
             if (img.Tag.ToString()=="Hand")
             {

@@ -1,4 +1,3 @@
-using WELMETIA.Common;
 using System;
 using System.Data;
 using System.Linq;
@@ -80,7 +79,6 @@ namespace WELMETIA.View
             Loginbtn.Dispatcher.Invoke(new login_dg(nologinstory));
             });
             th.Start();//启动线程
-            this.Close();
         }
 
         private static string SqlEscape(string value)

@@ -118,7 +118,7 @@ namespace WELMETIA.View
             string type = ((ComboBoxItem)select.SelectedItem).Tag.ToString();
             string times = ((ComboBoxItem)time_s.SelectedItem).Tag.ToString();
 
-            string url = "http://203.0.113.10:6002/loadhtml?time_s=" + times + "&word=" + word + "&word_type=" + type;
+            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + word + "&word_type=" + type;
             ThreadPool.QueueUserWorkItem((obj) =>
             {
                 WebRequest request = WebRequest.Create(url);
@@ -165,6 +165,7 @@ namespace WELMETIA.View
 
             try
             {
+                stream.Position = 0;
                 BitmapImage image = new BitmapImage();
                 image.CacheOption = BitmapCacheOption.OnLoad;
                 image.BeginInit();
@@ -225,7 +226,7 @@ namespace WELMETIA.View
             time_s.SelectedIndex = 3;
             string times = "99";
 
-            string url = "http://203.0.113.10:6002/loadhtml?time_s=" + times + "&word=" + v + "&word_type=" + type;
+            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + v + "&word_type=" + type;
             ThreadPool.QueueUserWorkItem((obj) =>
             {
                 WebRequest request = WebRequest.Create(url);
