@@ -124,3 +124,6 @@ CREATE TABLE SNSGversion (
     version nvarchar(20),
     update_time datetime
 );
+
+-- the version that Setting's version check compares against
+INSERT INTO SNSGversion (version, update_time) VALUES ('1.0.0', '2026-01-01 00:00:00');
