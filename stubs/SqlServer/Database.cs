@@ -33,6 +33,7 @@ sealed class Database
         connection.Open();
         // T-SQL's log(x) is the natural logarithm
         connection.CreateFunction("log", (double x) => Math.Log(x));
+        connection.CreateFunction("tsql_left", (string s, int n) => s?.Substring(0, Math.Min(n, s.Length)));
         Execute(schema, null);
     }
 

@@ -1,7 +1,7 @@
 // Part of the SQL Server stand-in: rewrites the T-SQL that WELMETIA sends into SQLite's dialect.
 // Only what the program's SQL uses and SQLite lacks: TOP n (also a TOP member of a UNION),
 // + next to a string literal, decimal(p,s), varchar(max), [db].[dbo].table, left(), identity(),
-// and names with '$'. log() is registered as the natural log in Database.
+// and names with '$'. Database registers left() and log() (the natural log).
 using System.Text;
 
 namespace SqlServerStandIn;
@@ -197,24 +197,10 @@ static class TSql
                 i = Close(t, j);
                 continue;
             }
-            // left(x, n) is substr(x, 1, n)
+            // LEFT is a keyword in SQLite: left(x, n) calls the function Database registers
             if (n.Is("left") && IsPunct(t, j, "("))
             {
-                int end = Close(t, j), depth = 0;
-                o.Add(new Node(Kind.Word, "substr"));
-                for (int k = j; k <= end; k++)
-                {
-                    o.Add(t[k]);
-                    if (IsPunct(t, k, "(")) depth++;
-                    else if (IsPunct(t, k, ")")) depth--;
-                    else if (IsPunct(t, k, ",") && depth == 1)
-                    {
-                        o.Add(new Node(Kind.Num, " 1"));
-                        o.Add(new Node(Kind.Punct, ","));
-                        depth = int.MinValue;
-                    }
-                }
-                i = end;
+                o.Add(new Node(Kind.Word, "tsql_left"));
                 continue;
             }
             o.Add(n);
