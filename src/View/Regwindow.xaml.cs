@@ -107,6 +107,7 @@ namespace WELMETIA.View
                         else
                         {
                             MessageBox.Show("注册成功！");
+                            this.Dispatcher.Invoke(new login_dg(w));
                         }
 
                     }
