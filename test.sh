@@ -11,4 +11,7 @@ for _ in $(seq 1 100); do
     kill -0 $standin || exit 1
     sleep 0.1
 done
-dotnet test tests/WELMETIA.Tests --no-build
+out=$(mktemp)
+dotnet test tests/WELMETIA.Tests --no-build | tee "$out"
+sed -nE 's/.*Failed: +([0-9]+), Passed: +([0-9]+).*/Tests: \2 passed, \1 failed/p' "$out"
+rm -f "$out"
