@@ -49,8 +49,7 @@ sealed class Database
                 command.CommandText = statement;
                 if (parameters != null)
                     foreach (var p in parameters)
-                        if (statement.Contains(p.Key, StringComparison.OrdinalIgnoreCase))
-                            command.Parameters.AddWithValue(p.Key, ToSqlite(p.Value));
+                        command.Parameters.AddWithValue(p.Key, ToSqlite(p.Value));
                 using var reader = command.ExecuteReader();
                 if (reader.FieldCount == 0)
                 {
