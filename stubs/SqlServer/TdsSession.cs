@@ -87,7 +87,7 @@ sealed class TdsSession
     }
 
     /// <summary>Sends one reply, cut into packets of the agreed size.</summary>
-    void Send(Action<TokenWriter> write, byte type = Reply)
+    void Send(Action<TokenWriter> write)
     {
         var w = new TokenWriter();
         write(w);
@@ -97,7 +97,7 @@ sealed class TdsSession
         {
             int n = Math.Min(chunk, data.Length - offset);
             var packet = new byte[n + 8];
-            packet[0] = type;
+            packet[0] = Reply;
             packet[1] = (byte)(offset + n >= data.Length ? 0x01 : 0x00);
             BinaryPrimitives.WriteUInt16BigEndian(packet.AsSpan(2), (ushort)packet.Length);
             BinaryPrimitives.WriteUInt16BigEndian(packet.AsSpan(4), 51);
