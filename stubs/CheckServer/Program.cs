@@ -24,7 +24,7 @@ app.Use(async (context, next) =>
 
 byte[] blankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
 
-app.MapPost("/{site}list", () => "ok");
+app.MapPost("/{path:regex(^\\w*list$)}", () => "ok");  // an empty site (the rumour platforms) posts to /list
 app.MapPost("/checkVideo", () => Results.Json(new { code = 200, value = Array.Empty<string>() }));
 app.MapPost("/checkFakeInfo", () => Results.Json(new { code = 200, value = 0 }));
 app.MapGet("/loadhtml", () => Results.File(blankPng, "image/png"));
