@@ -9,7 +9,8 @@
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.ClearProviders();
 var app = builder.Build();
-foreach (int port in new[] { 6001, 6066, 6088, 6002 })
+int[] ports = { 6001, 6066, 6088, 6002 };
+foreach (int port in ports)
     app.Urls.Add("http://127.0.0.1:" + port);
 
 app.Use(async (context, next) =>
@@ -29,5 +30,5 @@ app.MapPost("/checkVideo", () => Results.Json(new { code = 200, value = Array.Em
 app.MapPost("/checkFakeInfo", () => Results.Json(new { code = 200, value = 0 }));
 app.MapGet("/loadhtml", () => Results.File(blankPng, "image/png"));
 
-Console.WriteLine("Check, key-frame and word-cloud stand-in listening on 127.0.0.1:6001, 6066, 6088 and 6002");
+Console.WriteLine("Check, key-frame and word-cloud stand-in listening on 127.0.0.1 ports " + string.Join(", ", ports));
 app.Run();
