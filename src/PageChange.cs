@@ -138,9 +138,9 @@ namespace WELMETIA
                     strDynamic = "select *  from (SELECT *,ROW_NUMBER() OVER(ORDER BY release_time desc) as Num FROM(select id,release_source,release_time,check_flag,original_link,content_check,case when rgjc_answer is null then '0' else rgjc_answer end as [rgjc_answer]from Image_Text_Check where release_time >'"
                                 + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                                 + "'" +
-                                "union all  SELECT top 200  a.DynamicId as id,'晒科网' as release_source, a.ReleaseTime as release_time, check_flag,case when ShareUrl is null then 'http://www.postboard.example/newweb/web/dynamicinfo.aspx?id=' + CAST(a.DynamicId as varchar) else s.ShareUrl end as original_link,case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check,case when a.rgjc_answer is null then '0' else a.rgjc_answer end as [rgjc_answer]FROM (select * from[tb_Dynamic] where ReleaseTime>'"
+                                "union all select * from (SELECT top 200  a.DynamicId as id,'晒科网' as release_source, a.ReleaseTime as release_time, check_flag,case when ShareUrl is null then 'http://www.postboard.example/newweb/web/dynamicinfo.aspx?id=' + CAST(a.DynamicId as varchar) else s.ShareUrl end as original_link,case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check,case when a.rgjc_answer is null then '0' else a.rgjc_answer end as [rgjc_answer]FROM (select * from[tb_Dynamic] where ReleaseTime>'"
                                 + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
-                                + "')a left join tb_DynamicShare s on a.DynamicId = s.DynamicId order by release_time desc " +
+                                + "')a left join tb_DynamicShare s on a.DynamicId = s.DynamicId order by release_time desc)t " +
                                 "union all select f.Id as id ,f.Fabu_Source as release_source,f.Fabu_Time as release_time,'0' as check_flag,f.Fake_Url as original_link,f.Fake_Content as content_check , case when f.rgjc_answer is null then '0' else rgjc_answer end as [rgjc_answer] from WELMETIA_FakeInfo f where cast(f.Fake_Content as varchar(max)) != '' and f.Fake_Flag!=2  and f.Fabu_Time >'"
                                    + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff") + "')p where p.content_check like '%"
                                    + SqlText(condition) + "%' )b where b.Num between " + startindex + " and " + endindex + " order by b.release_time desc";
@@ -152,9 +152,9 @@ namespace WELMETIA
                     strDynamic = "select *  from (SELECT *,ROW_NUMBER() OVER(ORDER BY release_time desc) as Num FROM(select id,release_source,release_time,case when Fakedetec_model is null then -1 else Fakedetec_model end as [Fakedetec_model],original_link,content_check,Fakedetec_annotation1 from Image_Text_Check where release_time >'"
                                 + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                                 + "'" +
-                                "union all  SELECT top 200  a.DynamicId as id,'晒科网' as release_source, a.ReleaseTime as release_time, case when Fakedetec_model is null then -1 else Fakedetec_model end as [Fakedetec_model],case when ShareUrl is null then 'http://www.postboard.example/newweb/web/dynamicinfo.aspx?id=' + CAST(a.DynamicId as varchar) else s.ShareUrl end as original_link,case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check,a.Fakedetec_annotation1 as Fakedetec_annotation1 FROM (select * from[tb_Dynamic] where ReleaseTime>'"
+                                "union all select * from (SELECT top 200  a.DynamicId as id,'晒科网' as release_source, a.ReleaseTime as release_time, case when Fakedetec_model is null then -1 else Fakedetec_model end as [Fakedetec_model],case when ShareUrl is null then 'http://www.postboard.example/newweb/web/dynamicinfo.aspx?id=' + CAST(a.DynamicId as varchar) else s.ShareUrl end as original_link,case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check,a.Fakedetec_annotation1 as Fakedetec_annotation1 FROM (select * from[tb_Dynamic] where ReleaseTime>'"
                                 + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
-                                + "')a left join tb_DynamicShare s on a.DynamicId = s.DynamicId order by release_time desc " +
+                                + "')a left join tb_DynamicShare s on a.DynamicId = s.DynamicId order by release_time desc)t " +
                                 "union all select f.Id as id ,f.Fabu_Source as release_source,f.Fabu_Time as release_time, case when f.Fakedetec_model is null then -1 else Fakedetec_model end as Fakedetec_model,f.Fake_Url as original_link,f.Fake_Content as content_check , f.Fakedetec_annotation1 as Fakedetec_annotation1 from WELMETIA_FakeInfo f where cast(f.Fake_Content as varchar(max)) != '' and f.Fake_Flag!=2  and f.Fabu_Time >'"
                                    + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff") + "')p where p.content_check like '%"
                                    + SqlText(condition) + "%' )b where b.Num between " + startindex + " and " + endindex + " order by b.release_time desc";
@@ -268,21 +268,20 @@ namespace WELMETIA
             switch (selectweb)
             {
                 case "晒科网":
-                    // This counts by raw Contents, while GetData filters a derived text column
-                    // that swaps in the share title for placeholder posts. Both use the same
-                    // 30-day window.
-                    strSql = "SELECT count(1) FROM [tb_Dynamic] where ReleaseTime>'"
+                    // Counts by the same text GetData filters: placeholder posts are searched by
+                    // their share title. Both use the same 30-day window.
+                    strSql = "SELECT count(1) FROM [tb_Dynamic] a left join tb_DynamicShare s on a.DynamicId = s.DynamicId where ReleaseTime>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "'" +
-                        "  and Contents like '%"
+                        "  and case when a.Contents  like '分享内容，请在%及以上版本查看' or Contents ='null' or Contents ='' then s.ShareTitle else a.Contents end like '%"
                           + SqlText(condition)
                           + "%'";
                     break;
                 case "晒科网_DFI":
-                    strSql = "SELECT count(1) FROM [tb_Dynamic] where ReleaseTime>'"
+                    strSql = "SELECT count(1) FROM [tb_Dynamic] a left join tb_DynamicShare s on a.DynamicId = s.DynamicId where ReleaseTime>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "'" +
-                        "  and Contents like '%"
+                        "  and case when a.Contents  like '分享内容，请在%及以上版本查看' or Contents ='null' or Contents ='' then s.ShareTitle else a.Contents end like '%"
                         + SqlText(condition)
                         + "%'";
                     break;
@@ -360,7 +359,7 @@ namespace WELMETIA
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "'" +
                         "  union all" +
-                        "(SELECT top 200 '晒科网'as release_source,a.ReleaseTime as release_time,check_flag,'www.postboard.example' as original_link, a.Contents as content_check FROM [tb_Dynamic] a where   ReleaseTime>'"
+                        "(SELECT top 200 '晒科网'as release_source,a.ReleaseTime as release_time,check_flag,'www.postboard.example' as original_link, case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check FROM [tb_Dynamic] a left join tb_DynamicShare s on a.DynamicId = s.DynamicId where   ReleaseTime>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "' union  all select f.Fabu_Source as release_source,f.Fabu_Time as release_time,99 as check_flag,f.Fake_Url as original_link,f.Fake_Content as content_check from  WELMETIA_FakeInfo f where  cast(f.Fake_Content as varchar(max)) !='' and f.Fake_Flag!=2  and f.Fabu_Time>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
@@ -374,7 +373,7 @@ namespace WELMETIA
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "'" +
                         "  union all" +
-                        "(SELECT top 200 '晒科网'as release_source,a.ReleaseTime as release_time,Fakedetec_model,'www.postboard.example' as original_link, a.Contents as content_check FROM [tb_Dynamic] a where   ReleaseTime>'"
+                        "(SELECT top 200 '晒科网'as release_source,a.ReleaseTime as release_time,Fakedetec_model,'www.postboard.example' as original_link, case when a.Contents like '分享内容，请在%及以上版本查看' or Contents = 'null' or Contents = '' then s.ShareTitle else a.Contents end as content_check FROM [tb_Dynamic] a left join tb_DynamicShare s on a.DynamicId = s.DynamicId where   ReleaseTime>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
                         + "' union  all select f.Fabu_Source as release_source,f.Fabu_Time as release_time,99 as Fakedetec_model,f.Fake_Url as original_link,f.Fake_Content as content_check from  WELMETIA_FakeInfo f where  cast(f.Fake_Content as varchar(max)) !='' and f.Fake_Flag!=2  and f.Fabu_Time>'"
                         + DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss:fff")
@@ -383,10 +382,9 @@ namespace WELMETIA
                         + "%' )b";
                     break;
                 default:
-                    // Unlisted names are counted over both Image_Text_Check and WELMETIA_FakeInfo
-                    // without a time window. The matching GetData branch reads WELMETIA_FakeInfo
-                    // only.
-                    strSql = "select count(1) from( SELECT *,ROW_NUMBER() OVER(ORDER BY release_time desc) AS Num FROM (SELECT [release_source],[release_time],[check_flag],[original_link],[content_check] FROM Image_Text_Check union  all select f.Fabu_Source as release_source,f.Fabu_Time as release_time,99 as check_flag,f.Fake_Url as original_link,f.Fake_Content as content_check from  WELMETIA_FakeInfo f where cast(f.Fake_Content as varchar(max)) !='')z where release_source = '"
+                    // Unlisted names are counted over WELMETIA_FakeInfo without a time window, the
+                    // table the matching GetData branch reads.
+                    strSql = "select count(1) from( SELECT *,ROW_NUMBER() OVER(ORDER BY release_time desc) AS Num FROM (select f.Fabu_Source as release_source,f.Fabu_Time as release_time,99 as check_flag,f.Fake_Url as original_link,f.Fake_Content as content_check from  WELMETIA_FakeInfo f where cast(f.Fake_Content as varchar(max)) !='')z where release_source = '"
                                + SqlText(selectweb)
                                + "' and content_check like '%"
                                + SqlText(condition)

@@ -235,7 +235,9 @@ static class TSql
 
     /// <summary>
     /// TOP n becomes LIMIT n. SQLite allows neither LIMIT nor ORDER BY on a member of a UNION, nor
-    /// a parenthesised member, so such members are wrapped as select * from (...).
+    /// a parenthesised member, so such members are wrapped as select * from (...). A TOP member
+    /// with its own ORDER BY stays as it is: SQL Server refuses ORDER BY before a UNION, and so does
+    /// SQLite.
     /// </summary>
     static List<Node> Level(List<Node> items)
     {
@@ -292,7 +294,7 @@ static class TSql
         rest.RemoveRange(t, n - t + 1);
         rest.Add(new Node(Kind.Word, " LIMIT "));
         if (count.Kind == Kind.Group) rest.Add(count); else rest.Add(new Node(Kind.Num, count.Text));
-        return compound ? SelectFrom(rest) : rest;
+        return compound && !member.Exists(x => x.Is("order")) ? SelectFrom(rest) : rest;
     }
 
     static List<Node> SelectFrom(List<Node> inner) => new List<Node>

@@ -50,6 +50,12 @@ namespace WELMETIA.Tests
             Assert.Equal(new[] { "1", "2", "" }, likes.Select(r => r["Type"].ToString()));
             Assert.Equal(new[] { "3", "2", "1" }, comments.Select(r => r["UserId"].ToString()));
             Assert.Equal("2", comments[0]["Type"].ToString());
+
+            // a search that leaves out the banned user numbers the others from 1
+            string condition = "and UserName like '%3%' ";
+            int found = GetSelviNoData.Getcount("userlist", condition);
+            DataTable searched = GetSelviNoData.GetData(1, found, GetSelviNoData.count(found, 16), 16, "userlist", 1, "100", condition);
+            Assert.Equal(new[] { "3" }, searched.Rows.Cast<DataRow>().Select(r => r["UserId"].ToString()));
         }
     }
 }

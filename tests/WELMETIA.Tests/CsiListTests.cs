@@ -52,6 +52,9 @@ namespace WELMETIA.Tests
             DataTable first = PageChange.GetData(1, 15, 2, 13, "晒科网");
 
             Assert.Equal(16, PageChange.Getcount("晒科网"));
+            // a keyword found only in a placeholder post's share title is counted as it is listed
+            Assert.Equal(1, PageChange.Getcount("晒科网", "分享"));
+            Assert.Equal(1, PageChange.Getcount("所有网站", "分享"));
             Assert.Equal(new[] { "帖子14", "帖子15" }, Column(last, "content_check"));
             Assert.Equal("分享标题", first.Rows[0]["content_check"]);
             Assert.Equal("https://share.example/10001", first.Rows[0]["original_link"]);
