@@ -26,6 +26,7 @@ namespace WELMETIA
             {
                 StreamReader reader = new StreamReader(rsp.GetResponseStream(), Encoding.UTF8);
                 string result = reader.ReadToEnd();
+                rsp.Close();
                 return result;
             }
             catch
@@ -47,11 +48,11 @@ namespace WELMETIA
               {
                   if (i > 0)
                   {
-                      buffer.AppendFormat("&{0}={1}", key, param[key]);
+                      buffer.AppendFormat("&{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(param[key]));
                   }
                   else
                   {
-                      buffer.AppendFormat("{0}={1}", key, param[key]);
+                      buffer.AppendFormat("{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(param[key]));
                   }
                   i++;
               }
@@ -70,8 +71,10 @@ namespace WELMETIA
           {
               rsp = e.Response as HttpWebResponse;
           }
+          if (rsp == null) return "error";
           StreamReader reader = new StreamReader(rsp.GetResponseStream(), Encoding.UTF8);
           string result = reader.ReadToEnd();
+          rsp.Close();
           return result;
         }
 

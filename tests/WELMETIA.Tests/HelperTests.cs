@@ -47,12 +47,12 @@ namespace WELMETIA.Tests
                 context.Response.Close();
             });
 
-            var form = new Dictionary<string, string> { { "key", "all" }, { "count", "13" }, { "page", "1" } };
+            var form = new Dictionary<string, string> { { "key", "all" }, { "count", "13" }, { "page", "1" }, { "word", "a&b=c d+" } };
             string result = HttpRequest.POST("http://127.0.0.1:" + port + "/alllist", form);
             await server;
             listener.Stop();
 
-            Assert.Equal("POST key=all&count=13&page=1", received);
+            Assert.Equal("POST key=all&count=13&page=1&word=a%26b%3Dc+d%2B", received);
             Assert.Equal("{\"code\":\"200\"}", result);
         }
     }
