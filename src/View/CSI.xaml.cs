@@ -183,9 +183,9 @@ namespace WELMETIA.View
                         iig[1] = "l";
                         break;
                 }
-                // release_time must convert to a DateTime. A DBNull or unparsable value throws
-                // here and stops the page from being built.
-                string release_time = Convert.ToDateTime(ie["release_time"]).ToString("yyyy-MM-dd HH:mm:ss");//这是将真正的时间转换为想要显示的时间
+                // An empty (DBNull) release_time is shown empty; any other value must convert to a
+                // DateTime.
+                string release_time = ie["release_time"] is DBNull ? "" : Convert.ToDateTime(ie["release_time"]).ToString("yyyy-MM-dd HH:mm:ss");//这是将真正的时间转换为想要显示的时间
                 // Line breaks are removed so the content stays on one line in the 45-pixel row.
                 string content_check = ie["content_check"].ToString().Replace("\r", "").Replace("\n", "");//去除换行符
                 string rgjc_second_answer = "";        //复检结果
@@ -502,6 +502,7 @@ namespace WELMETIA.View
             {
                 bool createdok = false;//单一程序检测，应该没用了
                 Mutex mu = new Mutex(true, "w", out createdok);//单一程序检测，应该没用了
+                mu.Dispose();
                 if (createdok)
                 {
 
@@ -636,7 +637,7 @@ namespace WELMETIA.View
             // one is running.
             isload();
             bool createdok = false;//单一程序检测，应该没用了
-            Mutex mu = new Mutex(true, "w", out createdok);//单一程序检测，应该没用了
+            checking = new Mutex(true, "w", out createdok);//单一程序检测，应该没用了
             if (createdok)
             {
                 w = Newthread();
@@ -663,6 +664,10 @@ namespace WELMETIA.View
         /// Static, so every CSI instance sees the same check thread.
         /// </summary>
         private static Thread w;
+        /// <summary>
+        /// The mutex "w" that GO_Click holds while the check runs; noload releases it.
+        /// </summary>
+        private static Mutex checking;
 
         private delegate void noload_dg();
         /// <summary>
@@ -670,6 +675,7 @@ namespace WELMETIA.View
         /// </summary>
         private void noload()//检测转圈恢复原状
         {
+            checking.Dispose();
             loading.Opacity = 0;
             GO.Content = "检测";
             GO.IsEnabled = true;
@@ -709,8 +715,10 @@ namespace WELMETIA.View
         private List<string> wjcVideoNameList = new List<string>();//用于判断Url链接按钮是否是收科网的竖屏视频
         private Thread Newthread()//重新创建检测线程
         {
-            // The page number is captured when the thread is built, not when it runs.
+            // The page number and the queued videos are captured when the thread is built, not
+            // when it runs, so a reload while it runs does not change the list it posts.
             mydata["page"] = pageindex.Text;//修改请求检测信息
+            List<string> videoNames = new List<string>(wjcVideoNameList);
             Thread threada = new Thread(() =>
             {
                 string posturl = select.Dispatcher.Invoke(new Getselect_dg(Getselect), null).ToString();
@@ -721,15 +729,15 @@ namespace WELMETIA.View
                 int success = 0;
                 // One POST per queued video, with a 6-second pause after each. Three queued videos
                 // therefore take at least 18 s before the result message appears.
-                for (int i = 0; i < wjcVideoNameList.Count; i++)
+                for (int i = 0; i < videoNames.Count; i++)
                 {
                     string result_2 = "";
                     Dictionary<string, string> pairs = new Dictionary<string, string>();
-                    pairs.Add("VideoName", wjcVideoNameList[i]);
+                    pairs.Add("VideoName", videoNames[i]);
                     result_2 = PostJsonData(posturl_videocheck, pairs);
                     Delay(6000);
-                    // Only the string "error" counts as a failure. Every other return, including
-                    // the empty string from a caught exception, is added to success.
+                    // Only the string "error" counts as a failure, as from a caught exception;
+                    // every other return is added to success.
                     if (result_2 == "error")
                     {
                         error++;
@@ -1027,6 +1035,9 @@ namespace WELMETIA.View
             new Thread((s) =>
             {
                 loadimg.Dispatcher.Invoke(new Action(Loadgif));
+                sqlcount = PageChange.Getcount(selectweb, conditioninfo);
+                pagecount = PageChange.count(sqlcount, listnum);
+                pagenum.Dispatcher.Invoke(new loadcounts(loadcount), pagecount);
                 DataTable dt = PageChange.GetData(tar, sqlcount, pagecount, listnum, selectweb, conditioninfo);
                 int count1 = dt.Rows.Count;
                 test.Dispatcher.Invoke(new loaddt(load), dt, tar.ToString());
@@ -1216,7 +1227,7 @@ namespace WELMETIA.View
         /// Posts the dictionary as a JSON object, for example {"VideoName":"v1.mp4"}. It returns
         /// "error" when the reply's "code" is "201" and "success" for any other code. Any
         /// exception, including a non-JSON reply or a reply without "code", shows a message and
-        /// returns "".
+        /// returns "error".
         /// </summary>
         private string PostJsonData(string url, Dictionary<string, string> pairs)
         {
@@ -1260,6 +1271,7 @@ namespace WELMETIA.View
             catch (Exception ex)
             {
                 result = ex.Message;
+                return_result = "error";
             }
             if (result != string.Empty)
                 MessageBox.Show(result);

@@ -36,6 +36,10 @@ namespace WELMETIA.View
         /// Static, so every DFI page shares the same check thread.
         /// </summary>
         private static Thread w;
+        /// <summary>
+        /// The mutex "w" that GO_Click holds while the check runs; noload releases it.
+        /// </summary>
+        private static Mutex checking;
         public MainWindow ParentWindow
         {
             get
@@ -193,9 +197,9 @@ namespace WELMETIA.View
 
                 }
 
-                // Convert.ToDateTime throws on a DBNull or unparsable release_time, which aborts
-                // the whole page load.
-                string sftj = Convert.ToDateTime(line["release_time"]).ToString("yyyy-MM-dd HH:mm:ss");//时间格式化
+                // An empty (DBNull) release_time is shown empty; any other value must convert to a
+                // DateTime.
+                string sftj = line["release_time"] is DBNull ? "" : Convert.ToDateTime(line["release_time"]).ToString("yyyy-MM-dd HH:mm:ss");//时间格式化
                 // Line breaks are removed so the content stays on one trimmed line in the cell.
                 string zxx = line["content_check"].ToString().Replace("\r", "").Replace("\n", "");//去掉查询中的换行符
                 string Way;//标注方式
@@ -434,6 +438,7 @@ namespace WELMETIA.View
                 // sign that a check was started. Named mutexes are visible system-wide, not just
                 // in this process.
                 Mutex mu = new Mutex(true, "w", out isNoRunning);
+                mu.Dispose();
 
                 //过程没有开启执行
                 if (isNoRunning)
@@ -563,7 +568,7 @@ namespace WELMETIA.View
             isload();
 
             Boolean isNoRunning = false;
-            Mutex mu = new Mutex(true, "w", out isNoRunning);
+            checking = new Mutex(true, "w", out isNoRunning);
             
             //过程没有开启执行
             if (isNoRunning)
@@ -592,6 +597,7 @@ namespace WELMETIA.View
 
         private void noload()
         {
+            checking.Dispose();
             loading.Opacity = 0;
             GO.Content = "检测";
             GO.IsEnabled = true;
@@ -651,7 +657,7 @@ namespace WELMETIA.View
                 // The button is restored first. The completion box then blocks this worker until
                 // it is closed, and only after that is the list refreshed.
                 GO.Dispatcher.Invoke(new noload_dg(noload), null);
-                MessageBox.Show("检测完成！");
+                MessageBox.Show(updateNum < 0 ? "检测失败！" : "检测完成！");
                 test.Dispatcher.Invoke(new noload_dg(Refresh), null);
             });
         }
@@ -945,11 +951,14 @@ namespace WELMETIA.View
         //刷新前端
         private void Refresh()
         {
-            // Reloads the current page with the cached counts and search condition.
+            // Reloads the current page with the search condition, recounting first.
             int page = Convert.ToInt32(pageindex.Text);
             new Thread(() =>
             {
                 loadimg.Dispatcher.Invoke(new Action(Loadgif));
+                sqlcount = PageChange.Getcount(selectweb, conditioninfo);
+                pagecount = PageChange.count(sqlcount, listnum);
+                pagenum.Dispatcher.Invoke(new loadcounts(loadcount), pagecount);
 
                 DataTable dt = PageChange.GetData(page, sqlcount, pagecount, listnum, selectweb, conditioninfo);
                 int zznum = dt.Rows.Count;

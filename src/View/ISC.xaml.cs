@@ -255,6 +255,9 @@ namespace WELMETIA.View
         private void Refresh_Click(object sender, RoutedEventArgs e)
         {
             int pageindex = Convert.ToInt32(this.pageindex.Text);
+            sqlcount = PageChange.Getcount(selectweb, "");
+            pagecount = PageChange.count(sqlcount, listnum);
+            pagenum.Text = pagecount.ToString();
             DataTable dataTable = PageChange.GetData(pageindex, sqlcount, pagecount, listnum, selectweb, "");
             load(dataTable, this.pageindex.Text);
             MessageBox.Show("该页刷新完毕", "提示", MessageBoxButton.OK, MessageBoxImage.Information);

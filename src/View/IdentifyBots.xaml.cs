@@ -246,7 +246,11 @@ namespace WELMETIA.View
                             flag = false;
                         }
                     }
-                    
+                    else
+                    {
+                        // A No reloads the page too, so the combo box shows the stored mark again.
+                        flag = false;
+                    }
                 }
 
                 // Reload the page so the list shows what is stored; flag goes back to true so
@@ -271,8 +275,10 @@ namespace WELMETIA.View
             Thread th = new Thread(delegate () {
                 loadimg.Dispatcher.Invoke(new Action(Loadgif));
                 Thread.Sleep(800);
-                // Reuses the cached sqlcount and pagecount; after the first load only Next_Click
-                // recounts.
+                // Recounts first, so rows added or removed since the last count are shown.
+                sqlcount = PageChange.Getcount(selectweb, conditioninfo);
+                pagecount = PageChange.count(sqlcount, listnum);
+                pagenum.Dispatcher.Invoke(new loadcounts(loadcount), pagecount);
                 DataTable dt = PageChange.GetData(index, sqlcount, pagecount, listnum, selectweb, conditioninfo);
                 int count = dt.Rows.Count;
                 test.Dispatcher.Invoke(new loaddt(load), dt, index.ToString());

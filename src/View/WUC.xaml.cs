@@ -243,6 +243,9 @@ namespace WELMETIA.View
         private void Refresh_Click(object sender, RoutedEventArgs e)
         {
             var num = Convert.ToInt32(pageindex.Text);
+            sqlcount = PageChange.Getcount(selectweb, "");
+            pagecount = PageChange.count(sqlcount, listnum);
+            pagenum.Text = pagecount.ToString();
             DataTable newda = PageChange.GetData(num, sqlcount, pagecount, listnum, selectweb, "");
             load(newda, pageindex.Text);
             MessageBox.Show("该页刷新完毕","提示",MessageBoxButton.OK,MessageBoxImage.Asterisk);

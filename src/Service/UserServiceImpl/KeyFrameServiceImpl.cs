@@ -20,6 +20,7 @@ namespace WELMETIA.Service.UserServiceImpl
             }
             catch (Exception)
             {
+                sct.Close();
                 return "content/default.mp4";
             }
             sct.Close();//.NET规范
