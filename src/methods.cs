@@ -95,6 +95,11 @@ namespace WELMETIA
             {
                 return false;
             }
+            finally
+            {
+                message.Dispose();//同时释放附件，文件不再被占用
+                smtp.Dispose();
+            }
         }
 
     }

@@ -50,7 +50,6 @@ namespace WELMETIA.View
                     Close();
 
                 };
-            this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
         }
 
         private void MainGrid_MouseMove(object sender, MouseEventArgs e)//界面滚动
@@ -114,8 +113,13 @@ namespace WELMETIA.View
         /// <returns>相同为真，不同为假</returns>
         private bool CheckPas()
         {
-            // Both boxes must be under 20 characters, so the longest accepted password is 19
-            // characters; an empty pair passes both checks.
+            // The new password must not be empty, and both boxes must be under 20 characters, so
+            // the longest accepted password is 19 characters.
+            if (this.NewPas.Text == "")
+            {
+                MessageBox.Show("警告：密码不能为空！");
+                return false;
+            }
             if (this.NewPas.Text.Length >= 20 || !(this.RepeatNewPas.Text.Length < 20))
             {
                 MessageBox.Show("警告：密码长度不能超过20位！");

@@ -50,7 +50,6 @@ namespace WELMETIA.View
             stdEnd = (Storyboard)Resources["end"];
             // Completing the fade stops the countdown timer and closes the window.
             stdEnd.Completed += (c, d) => { timer.Stop(); Close(); };
-            this.Loaded += MainWindow_Loaded;
         }
 
         /// <summary>
@@ -382,6 +381,10 @@ namespace WELMETIA.View
                 doing += yzm + "</u></B>,您正在找回密码，有效期15分钟，感谢您的支持！";
 
                 bool payres = methods.sendingMail(emailadd, "请查收雒盾·社交网络安全卫士验证码", doing, "");
+                if (!payres)
+                {
+                    MessageBox.Show("验证码发送失败，请稍后重试！");
+                }
             }
            );
             sendemailthread.Start();

@@ -24,7 +24,6 @@ namespace WELMETIA.View
         {
             Flag = false;
             this.Loaded += LoginWindow_Load;
-            Loaded += MainWindow_Loaded;
             InitializeComponent();
             // 设置Storyboard
             stdStart = (Storyboard)Resources["start"];
@@ -59,6 +58,8 @@ namespace WELMETIA.View
             {
         
             Loginbtn.Dispatcher.Invoke(new login_dg(loginstory));
+            try
+            {
             int count = Int32.Parse(MSSQLHelper.GetSingle("select count(1) from [WELMETIA_User] where (TelePhone = '" + username + "' or Email =  '" + username + "') and PassWord = '" + password + "'").ToString());
             if (count >= 1)
             {
@@ -75,6 +76,12 @@ namespace WELMETIA.View
             else
             {
                    MessageBox.Show("账号或密码输入错误");
+            }
+            }
+            catch (Exception)
+            {
+                // 数据库无法连接等异常：提示后恢复登录按钮，可再次登录
+                MessageBox.Show("出现异常！");
             }
             Loginbtn.Dispatcher.Invoke(new login_dg(nologinstory));
             });

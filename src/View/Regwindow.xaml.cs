@@ -24,6 +24,7 @@ namespace WELMETIA.View
         int time;
 
         string yzm;
+        string yzmEmail;//验证码发往的邮箱
         methods methods=new methods();
 
         private System.Threading.Thread sendemailthread;
@@ -44,7 +45,6 @@ namespace WELMETIA.View
                 timer.Stop();
                 this.Close();
             };
-            this.Loaded += new RoutedEventHandler(MainWindow_Loaded);//Loaded完成相应委托事件
         }
 
         private void MainGrid_MouseMove(object sender, MouseEventArgs e)
@@ -93,6 +93,8 @@ namespace WELMETIA.View
                 //判断数据库查找该手机号或邮箱是否已经被注册，如果已注册则弹出警告
                 Thread dosql = new Thread(delegate ()
                 {
+                    try
+                    {
                     int countuser = int.Parse(MSSQLHelper.GetSingle("select count(1) from WELMETIA_User where TelePhone = '" + Televal.Replace("'", "''") + "' or Email='" + Emailval.Replace("'", "''") + "'").ToString());
 
                     //如果没有查到，则将该用户的姓名、手机号、邮箱等信息注册进数据库，
@@ -114,6 +116,11 @@ namespace WELMETIA.View
                     else
                     {
                         MessageBox.Show("已存在的邮箱或手机号");
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        MessageBox.Show("出现异常！");
                     }
                 });
 
@@ -162,6 +169,7 @@ namespace WELMETIA.View
                 this.regsend.Content = time.ToString();
                 regsend.IsEnabled = false;
                 string emailadd = Email.Text;
+                yzmEmail = emailadd;
                 int interval = 1000;
                 timer = new System.Timers.Timer(interval);//实例化Timer类，设置间隔时间为1000毫秒；   
                 timer.AutoReset = true;//设置是执行一次（false）还是一直执行(true)；     
@@ -181,6 +189,10 @@ namespace WELMETIA.View
                     msg += "[雒盾·社交网络安全卫士]您的验证码是<B><u>" + yzm + "</u></B>,您正在注册成为新用户，有效期15分钟，感谢您的支持！";
 
                     bool sendval = methods.sendingMail(emailadd, "请查收雒盾·社交网络安全卫士验证码", msg, "");
+                    if (!sendval)
+                    {
+                        MessageBox.Show("验证码发送失败，请稍后重试！");
+                    }
 
                 });
                 sendemailthread.Start();
@@ -240,6 +252,10 @@ namespace WELMETIA.View
             if ((timeloss.AddMinutes(15).CompareTo(DateTime.Now)) < 0)
             {
                 MessageBox.Show("验证码已失效！");
+            }
+            else if (Email.Text != yzmEmail)
+            {
+                MessageBox.Show("邮箱与接收验证码的邮箱不一致！");
             }
             else if (Yzm.Text != yzm)
             {
