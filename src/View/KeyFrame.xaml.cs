@@ -63,8 +63,6 @@ namespace WELMETIA.View
                 timer.Stop();
                 Close();
             };
-            // 当窗体加载的时候启动Storyboard
-            Loaded+= MainWindow_Loaded;
             loaded = true;
 
             images = new ObservableCollection<Uri>();
@@ -83,9 +81,7 @@ namespace WELMETIA.View
 			Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
 			
 			keyValuePairs.Add("VideoName", VideoName);
-			// 指向后台post方法，参数为keyValuePairs，返回的是关键帧list
 			string url = "http://keyframe-api.example:6066/checkVideo";
-			List<string> keyFrameList = PostJsonData(url, keyValuePairs);
 
 			string source_Final = "Pack://";
 			string Source_Final_Final = "";
@@ -93,6 +89,8 @@ namespace WELMETIA.View
 			{
 				//显示加载动画
 				loadimg.Dispatcher.Invoke(new Action(Loadgif));
+				// 指向后台post方法，参数为keyValuePairs，返回的是关键帧list
+				List<string> keyFrameList = PostJsonData(url, keyValuePairs);
 
                 if (VideoName == "default.mp4")
                     Thread.Sleep(8000);
@@ -121,7 +119,7 @@ namespace WELMETIA.View
 
                             }
                         }
-                    });
+                    }).Wait();
                 //隐藏加载动画，显示关键帧
                 loadimg.Dispatcher.Invoke(new Action(noLoadgif));
 			}));

@@ -44,14 +44,21 @@ namespace WELMETIA.View
             string sql = "select * from SNSGversion order by update_time desc";
 
             DataTable dt = DBhelp.Getdt(sql);
+            // DBhelp出错时返回空表（如数据库无法连接）
+            if (dt.Rows.Count == 0)
+            {
+                MessageBox.Show("无法获取最新版本信息", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
 
             string vv = dt.Rows[0]["version"].ToString();
             
             string[] verlist1 = ver.Split('.');
             string[] verlist2 = vv.Split('.');
+            // 逐位比较：前一位相同时才比较后一位
             if (Convert.ToInt32(verlist2[0])>Convert.ToInt32(verlist1[0]) 
-                || Convert.ToInt32(verlist2[1]) > Convert.ToInt32(verlist1[1])
-                || Convert.ToInt32(verlist2[2]) > Convert.ToInt32(verlist1[2]))
+                || Convert.ToInt32(verlist2[0]) == Convert.ToInt32(verlist1[0]) && (Convert.ToInt32(verlist2[1]) > Convert.ToInt32(verlist1[1])
+                || Convert.ToInt32(verlist2[1]) == Convert.ToInt32(verlist1[1]) && Convert.ToInt32(verlist2[2]) > Convert.ToInt32(verlist1[2])))
             {
                 MessageBox.Show("请下载最新版本", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }

@@ -118,14 +118,15 @@ namespace WELMETIA.View
             string type = ((ComboBoxItem)select.SelectedItem).Tag.ToString();
             string times = ((ComboBoxItem)time_s.SelectedItem).Tag.ToString();
 
-            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + word + "&word_type=" + type;
+            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + Uri.EscapeDataString(word) + "&word_type=" + type;
             ThreadPool.QueueUserWorkItem((obj) =>
             {
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = -1;
                 try
                 {
-                WebResponse response = request.GetResponse();
+                using (WebResponse response = request.GetResponse())
+                {
                 Stream resStream = response.GetResponseStream();
                 byte[] bytes = new byte[1024];
                 Stream stream = new MemoryStream();
@@ -142,8 +143,10 @@ namespace WELMETIA.View
 
                             resStream.Close();
                 }
+                }
                 catch (Exception)
                 {
+                    errorlable.Dispatcher.BeginInvoke(new errorshowsetter(errorshow));
                 }
                 GO.Dispatcher.Invoke(new noload_dg(noload));
 
@@ -226,14 +229,15 @@ namespace WELMETIA.View
             time_s.SelectedIndex = 3;
             string times = "99";
 
-            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + v + "&word_type=" + type;
+            string url = WELMETIA.Properties.Settings.Default.wordimgurl + "?time_s=" + times + "&word=" + Uri.EscapeDataString(v) + "&word_type=" + type;
             ThreadPool.QueueUserWorkItem((obj) =>
             {
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = -1;
                 try
                 {
-                WebResponse response = request.GetResponse();
+                using (WebResponse response = request.GetResponse())
+                {
                 Stream resStream = response.GetResponseStream();
                 byte[] bytes = new byte[1024];
                 Stream stream = new MemoryStream();
@@ -250,8 +254,10 @@ namespace WELMETIA.View
 
                 resStream.Close();
                 }
+                }
                 catch (Exception)
                 {
+                    errorlable.Dispatcher.BeginInvoke(new errorshowsetter(errorshow));
                 }
                 GO.Dispatcher.Invoke(new noload_dg(noload));
 
