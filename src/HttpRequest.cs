@@ -57,9 +57,16 @@ namespace WELMETIA
                   i++;
               }
               byte[] data = Encoding.UTF8.GetBytes(buffer.ToString());
+              try
+              {
               using (Stream stream = req.GetRequestStream())
               {
                   stream.Write(data, 0, data.Length);
+              }
+              }
+              catch (WebException)
+              {
+                  return "error";//连接不上服务器
               }
           }
           HttpWebResponse  rsp;
@@ -71,7 +78,7 @@ namespace WELMETIA
           {
               rsp = e.Response as HttpWebResponse;
           }
-          if (rsp == null) return "error";
+          if (rsp == null) return "error";//没有响应，如连接不上服务器
           StreamReader reader = new StreamReader(rsp.GetResponseStream(), Encoding.UTF8);
           string result = reader.ReadToEnd();
           rsp.Close();
