@@ -494,7 +494,7 @@ namespace WELMETIA.View
         #region 界面其余处理事件
         /// <summary>
         /// createdok is false only when a mutex named "w" already exists, for example the one
-        /// GO_Click creates. Only then is a running check thread considered for abort.
+        /// GO_Click holds until noload. Only then is a running check thread considered for abort.
         /// </summary>
         private void Back_Click(object sender, RoutedEventArgs e)//返回首页
         {

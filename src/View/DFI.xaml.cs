@@ -435,8 +435,8 @@ namespace WELMETIA.View
                 //获取有没有开启
                 Boolean isNoRunning = false;
                 // createdNew is false when a mutex named "w" already exists, which is taken as a
-                // sign that a check was started. Named mutexes are visible system-wide, not just
-                // in this process.
+                // sign that a check is running (GO_Click holds it until noload). This probe is
+                // closed at once. Named mutexes are visible system-wide, not just in this process.
                 Mutex mu = new Mutex(true, "w", out isNoRunning);
                 mu.Dispose();
 
